@@ -31,11 +31,12 @@ int GetPrinterDriverDirectoryW(WCHAR *pName, WCHAR *pEnvironment, unsigned Level
     char *path = folder("drivers", NULL);
     int i = strlen(path);
     *pcbNeeded = (i + 1) * sizeof(WCHAR);
-    if (cbBuf >= *pcbNeeded)
+    if (cbBuf < *pcbNeeded)
+        errno = 122; /* ERROR_INSUFFICIENT_BUFFER */
+    else
         for (; i >= 0; i--)
             pDriverDirectory[i] = path[i];
     free(path);
-    errno = 122; /* ERROR_INSUFFICIENT_BUFFER */
     return cbBuf >= *pcbNeeded;
 }
 
