@@ -5,11 +5,11 @@ namespace TelmeTia
     {
         static void Main(string[] args)
         {
-            bool __installSoftware;
-            bool __uninstallSoftware;
-            string __printerName = "MelleNixVirtualPrinter";
-            __installSoftware = false;
-            __uninstallSoftware = false;
+            bool installSoftware;
+            bool uninstallSoftware;
+            string printerName = "MelleNixVirtualPrinter";
+            installSoftware = false;
+            uninstallSoftware = false;
 
             int index = -1;
             foreach (string arg in args)
@@ -19,14 +19,14 @@ namespace TelmeTia
                 // /i and /u cancel each other, so the last one given decides the operation.
                 if (arg == "/i")
                 {
-                    __installSoftware = true;
-                    __uninstallSoftware = false;
+                    installSoftware = true;
+                    uninstallSoftware = false;
                     continue;
                 }
                 if (arg == "/u")
                 {
-                    __installSoftware = false;
-                    __uninstallSoftware = true;
+                    installSoftware = false;
+                    uninstallSoftware = true;
                     continue;
                 }
                 // Any /brand= argument ends parsing, so arguments after it, including /i, /u or
@@ -38,7 +38,7 @@ namespace TelmeTia
                     brand = brand.Substring(7, brand.Length - 7);
                     if (brand == "SYVOMEX")
                     {
-                        __printerName = "EvleTecDossierVirtualPrinter";
+                        printerName = "EvleTecDossierVirtualPrinter";
                         break;
                     }
                     break;
@@ -47,9 +47,9 @@ namespace TelmeTia
                 // uninstall.
                 if (arg == "/GetPrinterDirectory")
                 {
-                    SpoolerHelper __virtualPrinterInstaller = new SpoolerHelper();
-                    SpoolerHelper.GenericResult __result = __virtualPrinterInstaller.GetPrinterDirectory();
-                    Console.WriteLine("/GetPrinterDirectory=" + __result.Message);
+                    SpoolerHelper virtualPrinterInstaller = new SpoolerHelper();
+                    SpoolerHelper.GenericResult result = virtualPrinterInstaller.GetPrinterDirectory();
+                    Console.WriteLine("/GetPrinterDirectory=" + result.Message);
                 }
 
             }
@@ -58,39 +58,39 @@ namespace TelmeTia
             try
             {
 
-                SpoolerHelper.GenericResult __result = null;
-                string __operationResult = "";
-                if (__installSoftware)
+                SpoolerHelper.GenericResult result = null;
+                string operationName = "";
+                if (installSoftware)
                 {
-                    SpoolerHelper __instance = new SpoolerHelper();
+                    SpoolerHelper instance = new SpoolerHelper();
                     // The same name is passed as both arguments; true installs and false removes.
-                    __result = __instance.ManageVirtualPrinter(__printerName, __printerName, true);
-                    __operationResult = "Installazione";
+                    result = instance.ManageVirtualPrinter(printerName, printerName, true);
+                    operationName = "Installazione";
                 }
-                else if (__uninstallSoftware)
+                else if (uninstallSoftware)
                 {
-                    SpoolerHelper __instance = new SpoolerHelper();
-                    __result = __instance.ManageVirtualPrinter(__printerName, __printerName, false);
-                    __operationResult = "Disinstallazione";
+                    SpoolerHelper instance = new SpoolerHelper();
+                    result = instance.ManageVirtualPrinter(printerName, printerName, false);
+                    operationName = "Disinstallazione";
                 }
                 // A null result means neither /i nor /u was given, so the operation label is still
                 // empty.
-                if ((__result != null) && (!__result.Success))
-                    LogWriter.WriteLog(__operationResult + " virtual printer " + __printerName + " non riuscita: " + __result.Method + " " + __result.Message + " " + __result.Exception);
-                else if ((__result != null) && (__result.Success))
-                    LogWriter.WriteLog(__operationResult + " virtual printer " + __printerName + " completata con successo");
+                if ((result != null) && (!result.Success))
+                    LogWriter.WriteLog(operationName + " virtual printer " + printerName + " non riuscita: " + result.Method + " " + result.Message + " " + result.Exception);
+                else if ((result != null) && (result.Success))
+                    LogWriter.WriteLog(operationName + " virtual printer " + printerName + " completata con successo");
                 else
-                    LogWriter.WriteLog(__operationResult + "Installazione virtual printer " + __printerName + " non eseguita.");
+                    LogWriter.WriteLog(operationName + "Installazione virtual printer " + printerName + " non eseguita.");
             }
-            catch (Exception __exception)
+            catch (Exception exception)
             {
                 // An exception is logged with a phase label only when /i or /u was given.
-                if (__installSoftware == true)
-                    LogWriter.WriteLog("Errore in fase di installazione: " + __exception.Message);
-                else if (__uninstallSoftware == true)
-                    LogWriter.WriteLog("Errore in fase di disinstallazione: " + __exception.Message);
-                if (__exception.InnerException != null)
-                    LogWriter.WriteLog(__exception.InnerException.Message);
+                if (installSoftware == true)
+                    LogWriter.WriteLog("Errore in fase di installazione: " + exception.Message);
+                else if (uninstallSoftware == true)
+                    LogWriter.WriteLog("Errore in fase di disinstallazione: " + exception.Message);
+                if (exception.InnerException != null)
+                    LogWriter.WriteLog(exception.InnerException.Message);
             }
         }
     }

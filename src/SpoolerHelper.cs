@@ -46,36 +46,36 @@ namespace TelmeTia
 
         public GenericResult GetPrinterDirectory()
         {
-            StringBuilder __directory = new StringBuilder(260);
-            if (!GetPrinterDriverDirectory(null, null, 1, __directory, __directory.Capacity * 2, out int __needed))
+            StringBuilder directory = new StringBuilder(260);
+            if (!GetPrinterDriverDirectory(null, null, 1, directory, directory.Capacity * 2, out int needed))
                 return Failure("GetPrinterDriverDirectory");
-            return new GenericResult { Success = true, Message = __directory.ToString() };
+            return new GenericResult { Success = true, Message = directory.ToString() };
         }
 
         public GenericResult ManageVirtualPrinter(string printerName, string driverName, bool install)
         {
-            IntPtr __printer;
+            IntPtr printer;
             if (install)
             {
-                PRINTER_INFO_2 __info = new PRINTER_INFO_2 { pPrinterName = printerName, pDriverName = driverName, pPortName = "FILE:", pPrintProcessor = "winprint", pDatatype = "RAW" };
-                __printer = AddPrinter(null, 2, ref __info);
-                if (__printer == IntPtr.Zero)
+                PRINTER_INFO_2 info = new PRINTER_INFO_2 { pPrinterName = printerName, pDriverName = driverName, pPortName = "FILE:", pPrintProcessor = "winprint", pDatatype = "RAW" };
+                printer = AddPrinter(null, 2, ref info);
+                if (printer == IntPtr.Zero)
                     return Failure("AddPrinter");
-                ClosePrinter(__printer);
+                ClosePrinter(printer);
                 return new GenericResult { Success = true };
             }
-            PRINTER_DEFAULTS __defaults = new PRINTER_DEFAULTS { DesiredAccess = PRINTER_ALL_ACCESS };
-            if (!OpenPrinter(printerName, out __printer, ref __defaults))
+            PRINTER_DEFAULTS defaults = new PRINTER_DEFAULTS { DesiredAccess = PRINTER_ALL_ACCESS };
+            if (!OpenPrinter(printerName, out printer, ref defaults))
                 return Failure("OpenPrinter");
-            GenericResult __result = DeletePrinter(__printer) ? new GenericResult { Success = true } : Failure("DeletePrinter");
-            ClosePrinter(__printer);
-            return __result;
+            GenericResult result = DeletePrinter(printer) ? new GenericResult { Success = true } : Failure("DeletePrinter");
+            ClosePrinter(printer);
+            return result;
         }
 
         static GenericResult Failure(string method)
         {
-            Win32Exception __exception = new Win32Exception(Marshal.GetLastWin32Error());
-            return new GenericResult { Method = method, Message = __exception.Message, Exception = __exception };
+            Win32Exception exception = new Win32Exception(Marshal.GetLastWin32Error());
+            return new GenericResult { Method = method, Message = exception.Message, Exception = exception };
         }
     }
 }
