@@ -11,10 +11,8 @@ namespace TelmeTia
             installSoftware = false;
             uninstallSoftware = false;
 
-            int index = -1;
             foreach (string arg in args)
             {
-                index++;
                 LogWriter.WriteLog(arg);
                 // /i and /u cancel each other, so the last one given decides the operation.
                 if (arg == "/i")
@@ -33,7 +31,7 @@ namespace TelmeTia
                 // /GetPrinterDirectory, are ignored; put it last.
                 if (arg.StartsWith("/brand=", StringComparison.Ordinal))
                 {
-                    string brand = args[index];
+                    string brand = arg;
                     // Drops the seven characters of "/brand=", leaving only the value.
                     brand = brand.Substring(7, brand.Length - 7);
                     if (brand == "SYVOMEX")

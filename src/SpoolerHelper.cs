@@ -47,7 +47,7 @@ namespace TelmeTia
         public GenericResult GetPrinterDirectory()
         {
             StringBuilder directory = new StringBuilder(260);
-            if (!GetPrinterDriverDirectory(null, null, 1, directory, directory.Capacity * 2, out int needed))
+            if (!GetPrinterDriverDirectory(null, null, 1, directory, directory.Capacity * 2, out _))
                 return Failure("GetPrinterDriverDirectory");
             return new GenericResult { Success = true, Message = directory.ToString() };
         }
